@@ -178,7 +178,7 @@ public class TailCollecting : MonoBehaviour
         transform.parent.GetComponent<PlayerController>().startParticleForAmoment();
         int killedcounter = 0;
         var currentScale = transform.parent.GetComponent<PlayerController>().TeamBase.transform.localScale.x;
-        for (int i = 2; i < transform.parent.gameObject.transform.childCount; i++)
+        for (int i = 1; i < transform.parent.gameObject.transform.childCount; i++)
         {
             killedcounter++;
             transform.parent.gameObject.transform.GetChild(i).GetComponent<BoxCollider>().enabled = false;
@@ -189,7 +189,7 @@ public class TailCollecting : MonoBehaviour
         Su.GetComponent<Text>().text = "+" + killedcounter;
         StartCoroutine("sizeupMsg");
         yield return new WaitForSecondsRealtime(0.5f);
-        for (int i = 2; i < transform.parent.gameObject.transform.childCount; i++)
+        for (int i = 1; i < transform.parent.gameObject.transform.childCount; i++)
         {
             GameObject.Destroy(transform.parent.gameObject.transform.GetChild(i).gameObject);
         }
@@ -329,7 +329,7 @@ public class TailCollecting : MonoBehaviour
                     {
                         // Any base of type 1 accepts tails, whoever spawned it, because the team
                         // base is shared.
-                        if (Col.gameObject.GetComponent<SpaceType>().type == 1 && transform.parent.gameObject.transform.childCount > 2 )
+                        if (Col.gameObject.GetComponent<SpaceType>().type == 1 && transform.parent.gameObject.transform.childCount > 1 )
                         {
                             preventadding = true;
                             StartCoroutine("killsmallcubeOnSpaceTeam");
