@@ -42,8 +42,8 @@ public class Service : MonoBehaviour
 
     public void CallVideo(int num)
     {
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = up.GetStatic<AndroidJavaObject>("currentActivity");
+        using AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        using AndroidJavaObject jo = up.GetStatic<AndroidJavaObject>("currentActivity");
         // The order number is kept so that the later ad callback knows what the reward was for. It
         // is reset to 99 after a successful ad.
         order_num1 = num;
@@ -86,8 +86,8 @@ public class Service : MonoBehaviour
     }
     public void CallComment(int num)
     {
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = up.GetStatic<AndroidJavaObject>("currentActivity");
+        using AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        using AndroidJavaObject jo = up.GetStatic<AndroidJavaObject>("currentActivity");
         order_num2 = num;
         jo.Call("show_Cm_Dialog", order_num2);
     }
@@ -95,8 +95,8 @@ public class Service : MonoBehaviour
     //返回广告可播放点击量
     public void CallVideoAppeared()
     {
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = up.GetStatic<AndroidJavaObject>("currentActivity");
+        using AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        using AndroidJavaObject jo = up.GetStatic<AndroidJavaObject>("currentActivity");
         jo.Call("get_Show_Video_Button");
     }
 
@@ -111,8 +111,8 @@ public class Service : MonoBehaviour
     //返回咪咕按钮可播放点击量
     public void CallCommentAppeared()
     {
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = up.GetStatic<AndroidJavaObject>("currentActivity");
+        using AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        using AndroidJavaObject jo = up.GetStatic<AndroidJavaObject>("currentActivity");
         jo.Call("get_Show_Cm_Button");
     }
 
@@ -130,8 +130,8 @@ public class Service : MonoBehaviour
         // nothing.
         if (SceneManager.GetActiveScene().name == "MainMenu")
         {
-            AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = up.GetStatic<AndroidJavaObject>("currentActivity");
+            using AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            using AndroidJavaObject jo = up.GetStatic<AndroidJavaObject>("currentActivity");
             jo.Call("gameExit");
         }
     }

@@ -146,6 +146,7 @@ public class TailCollecting : MonoBehaviour
             transform.parent.gameObject.transform.GetChild(i).gameObject.transform.DOScale(0.2f, 0.4f);
         }
         Su.GetComponent<Text>().text = "+" + killedcounter;
+        StopCoroutine("sizeupMsg");
         StartCoroutine("sizeupMsg");
         // The 0.5 s wait lets the 0.4 s move and shrink tweens finish before the tails are
         // destroyed.
@@ -187,6 +188,7 @@ public class TailCollecting : MonoBehaviour
             transform.parent.gameObject.transform.GetChild(i).gameObject.transform.DOScale(0.2f, 0.4f);
         }
         Su.GetComponent<Text>().text = "+" + killedcounter;
+        StopCoroutine("sizeupMsg");
         StartCoroutine("sizeupMsg");
         yield return new WaitForSecondsRealtime(0.5f);
         for (int i = 1; i < transform.parent.gameObject.transform.childCount; i++)

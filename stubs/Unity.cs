@@ -162,7 +162,12 @@ namespace UnityEngine
         public void StartCoroutine(string methodName)
         {
             IEnumerator body = (IEnumerator)GetType().GetMethod(methodName, Engine.Any).Invoke(this, null);
-            Engine.Resume(new Engine.Routine { body = body });
+            Engine.Resume(new Engine.Routine { body = body, owner = this, name = methodName });
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            Engine.routines.RemoveAll(r => r.owner == this && r.name == methodName);
         }
     }
 
@@ -180,6 +185,8 @@ namespace UnityEngine
         {
             internal IEnumerator body;
             internal float wake;
+            internal MonoBehaviour owner;
+            internal string name;
         }
 
         /// <summary>
@@ -391,7 +398,7 @@ namespace UnityEngine
     /// The Android activity: it prints each call and keeps it in Calls. It never answers by
     /// itself; the host sends its answers with SendMessage.
     /// </summary>
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         public static readonly List<string> Calls = new List<string>();
 
@@ -401,6 +408,11 @@ namespace UnityEngine
             Console.WriteLine("activity: " + call);
             Calls.Add(call);
         }
+
+        /// <summary>
+        /// Releases the native reference on a device; the stand-in holds none.
+        /// </summary>
+        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
