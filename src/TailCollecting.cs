@@ -39,10 +39,10 @@ public class TailCollecting : MonoBehaviour
     IEnumerator sizeupMsg()
     {
         Su.SetActive(true);
-        ShortcutExtensions.DOKill(SizeUp.GetComponent<SpriteRenderer>(), false);
-        ShortcutExtensions43.DOFade(SizeUp.GetComponent<SpriteRenderer>(), 1, 0.3f);
+        SizeUp.GetComponent<SpriteRenderer>().DOKill(false);
+        SizeUp.GetComponent<SpriteRenderer>().DOFade(1, 0.3f);
         yield return new WaitForSecondsRealtime(2);
-        ShortcutExtensions43.DOFade(SizeUp.GetComponent<SpriteRenderer>(), 0, 0.2f);
+        SizeUp.GetComponent<SpriteRenderer>().DOFade(0, 0.2f);
         Su.SetActive(false);
     }
 
