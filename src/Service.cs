@@ -53,8 +53,8 @@ public class Service : MonoBehaviour
     //获取Java广告回调
     public void GetVideoCallback(string str)
     {
-        // Boolean.Parse throws on anything other than "true" or "false", ignoring case.
-        bool isSuccess = System.Boolean.Parse(str);
+        // bool.Parse throws on anything other than "true" or "false", ignoring case.
+        bool isSuccess = bool.Parse(str);
         if (isSuccess)
         {
             if (order_num1 == 1)
@@ -103,9 +103,8 @@ public class Service : MonoBehaviour
     //获取Java回调的允许视频播放点击量
     public void GetValueOfVideoCallback(string str)
     {
-        // Int32.Parse throws if the host sends a string that is not a number.
-        int num = System.Int32.Parse(str);
-        GlobalValue.VideoAppear = num;
+        // int.Parse throws if the host sends a string that is not a number.
+        GlobalValue.VideoAppear = int.Parse(str);
     }
 
     //返回咪咕按钮可播放点击量
@@ -119,8 +118,7 @@ public class Service : MonoBehaviour
     //获取Java回调的允许咪咕显示点击量
     public void GetValueOfCommentCallback(string str)
     {
-        int num = System.Int32.Parse(str);
-        GlobalValue.CommentAppear = num;
+        GlobalValue.CommentAppear = int.Parse(str);
     }
 
     //执行退出
