@@ -23,7 +23,7 @@ public class SpriteChanger : MonoBehaviour
     {
         this.GetComponent<SpriteRenderer>().sprite = EyeClosed[(PlayerPrefs.GetInt("CurrentChar", 1)) - 1];
         yield return new WaitForSecondsRealtime(0.2f);
-        this.GetComponent<SpriteRenderer>().sprite = EyeOpened[(PlayerPrefs.GetInt("CurrentChar", 1)) - 1]; ;
+        this.GetComponent<SpriteRenderer>().sprite = EyeOpened[(PlayerPrefs.GetInt("CurrentChar", 1)) - 1];
         yield return new WaitForSecondsRealtime(UnityEngine.Random.Range(2.0f, 3.0f));
         StartCoroutine("CloseAndOpen");
     }
